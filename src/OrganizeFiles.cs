@@ -33,7 +33,7 @@ namespace DownSort
                     // example, "C:\dl\Some.Show.S02E05.720p" splits to "C:\dl\Some.Show.", whose
                     // last segment "Some.Show." becomes "Some Show".
                     var CompletedSplit = Regex.Split(CompletedDirectory, @"S[0-9]{2}E[0-9]{2}", RegexOptions.IgnoreCase);
-                    var CompletedShowFolder = CompletedSplit[0].Split('\\');
+                    var CompletedShowFolder = CompletedSplit[0].Split('\\', Path.DirectorySeparatorChar);
                     // Dots become spaces, then Trim drops the trailing space left by the dot that
                     // came before the marker.
                     var ShowFolder = CompletedShowFolder[CompletedShowFolder.Length - 1].Replace('.', ' ').Trim();
@@ -108,7 +108,7 @@ namespace DownSort
                     else
                         CompletedSplit = Regex.Split(CompletedDirectory, @"S[0-9]{2}E[0-9]{2}", RegexOptions.IgnoreCase);
 
-                    var CompletedShowFolder = CompletedSplit[0].Split('\\');
+                    var CompletedShowFolder = CompletedSplit[0].Split('\\', Path.DirectorySeparatorChar);
                     var ShowFolder = CompletedShowFolder[CompletedShowFolder.Length - 1].Replace('.', ' ').Trim();
                     var SeasonFolder = SeasonNumber(MovedFile);
 

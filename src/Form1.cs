@@ -83,7 +83,7 @@ namespace DownSort
                         // stays intact.
                         if (extracted)
                         {
-                            processfile.DeleteFiles(argumants[1], destinationFolder, SettingsXmlPath, LogFileLocation, excludelabel);
+                            processfile.DeleteFiles(argumants[1], destinationFolder, SettingsXmlPath, LogFileLocation, DSFunction.ExcludeLabel(excludelabel.ToLower(), SettingsXmlPath));
                             processfile.MoveFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\TempDir", destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]), SettingsXmlPath, LogFileLocation);
                             processfile.MoveFiles(argumants[1] + @"\" + DSFunction.GetDirectoryName(argumants[1]), destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]), SettingsXmlPath, LogFileLocation);
                         }
@@ -103,7 +103,7 @@ namespace DownSort
                                 extracted = DSFunction.ExtractFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\" + DSFunction.GetDirectoryName(Dir), Dir, SettingsXmlPath, LogFileLocation);
                                 if (extracted)
                                 {
-                                    processfile.DeleteFiles(argumants[1] + @"\" + DSFunction.GetDirectoryName(Dir), destinationFolder, SettingsXmlPath, LogFileLocation, excludelabel);
+                                    processfile.DeleteFiles(argumants[1] + @"\" + DSFunction.GetDirectoryName(Dir), destinationFolder, SettingsXmlPath, LogFileLocation, DSFunction.ExcludeLabel(excludelabel.ToLower(), SettingsXmlPath));
                                     processfile.MoveFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\" + DSFunction.GetDirectoryName(Dir) + @"\TempDir", destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\" + DSFunction.GetDirectoryName(Dir), SettingsXmlPath, LogFileLocation);
                                     processfile.MoveFiles(argumants[1] + @"\" + DSFunction.GetDirectoryName(Dir), destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\" + DSFunction.GetDirectoryName(Dir), SettingsXmlPath, LogFileLocation);
                                 }

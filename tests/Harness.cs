@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using System.Xml;
 using Xunit;
 
-// Every test rewrites Settings\settings.xml beside the exe, so none may run beside another.
+// Tests rewrite the one shared settings.xml, so none may run beside another.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace DownSort.Tests

@@ -32,15 +32,15 @@ namespace DownSort
             OrganizeFiles organisefile = new OrganizeFiles();
             ProcessFiles processfile = new ProcessFiles();
             string excludelabel = "Default";
-            string[] argumants = Environment.GetCommandLineArgs();
+            string[] arguments = Environment.GetCommandLineArgs();
 
-            if (argumants.Length > 1)
+            if (arguments.Length > 1)
             {
-                if (argumants.Length >= 3)
+                if (arguments.Length >= 3)
                 {
                     // Command-line arguments are never null, so ?? "" only guards against a future
                     // change.
-                    excludelabel = argumants[2] ?? "";
+                    excludelabel = arguments[2] ?? "";
                 }
 
                 string SettingsLocation = Application.StartupPath + @"\Settings\" ;
@@ -48,14 +48,14 @@ namespace DownSort
                 // Must come before any settings read, because it creates or repairs the keys that
                 // the readers depend on.
                 chkfile.CheckSettingsDir(SettingsLocation, SettingsXmlPath);
-                string destinationFolder = DSFunction.GetFolder("DestinationFolder", argumants[1] ?? "", SettingsXmlPath);
+                string destinationFolder = DSFunction.GetFolder("DestinationFolder", arguments[1] ?? "", SettingsXmlPath);
 
                 string TVFolder = DSFunction.GetAttributeNode("organise", SettingsXmlPath);
                 string MovieFolder = DSFunction.GetAttributeNode("MoveMovie", SettingsXmlPath);
 
                 // The log goes inside the download folder, so it stays next to the files it
                 // describes.
-                string LogFileLocation = argumants[1] + @"\" + "Downsort.log";
+                string LogFileLocation = arguments[1] + @"\" + "Downsort.log";
                 // Holds the folders still to be scanned for nested subfolders. It is seeded with
                 // the download folder and emptied depth-first by the loop below.
                 Stack<string> items = new Stack<string>();
@@ -63,55 +63,55 @@ namespace DownSort
 
                 try
                 {
-                    items.Push(argumants[1]);
+                    items.Push(arguments[1]);
 
 
-                    El.Write("-------:: Starting to process " + DSFunction.GetDirectoryName(argumants[1]) + " ::-------\r\n", LogFileLocation);
+                    El.Write("-------:: Starting to process " + DSFunction.GetDirectoryName(arguments[1]) + " ::-------\r\n", LogFileLocation);
                     // The movie branch keeps the download's own folder name under the destination
                     // and treats each subfolder except Sample as its own archive set.
-                    if (organisefile.isMovie(DSFunction.GetDirectoryName(argumants[1])))
+                    if (organisefile.isMovie(DSFunction.GetDirectoryName(arguments[1])))
                     {
 
                         string[] getsubdir;
                         // Subfolders are listed before extracting so that the TempDir created
                         // under the destination is not included.
-                        getsubdir = Directory.GetDirectories(argumants[1]);
-                        extracted = DSFunction.ExtractFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]), argumants[1], SettingsXmlPath, LogFileLocation);
+                        getsubdir = Directory.GetDirectories(arguments[1]);
+                        extracted = DSFunction.ExtractFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]), arguments[1], SettingsXmlPath, LogFileLocation);
 
                         // On success, leftovers are deleted and the files are moved out of TempDir
                         // into place. If nothing was extracted, the files are copied so the source
                         // stays intact.
                         if (extracted)
                         {
-                            processfile.DeleteFiles(argumants[1], destinationFolder, SettingsXmlPath, LogFileLocation, DSFunction.ExcludeLabel(excludelabel.ToLower(), SettingsXmlPath));
-                            processfile.MoveFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\TempDir", destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]), SettingsXmlPath, LogFileLocation);
-                            processfile.MoveFiles(argumants[1] + @"\" + DSFunction.GetDirectoryName(argumants[1]), destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]), SettingsXmlPath, LogFileLocation);
+                            processfile.DeleteFiles(arguments[1], destinationFolder, SettingsXmlPath, LogFileLocation, DSFunction.ExcludeLabel(excludelabel.ToLower(), SettingsXmlPath));
+                            processfile.MoveFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]) + @"\TempDir", destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]), SettingsXmlPath, LogFileLocation);
+                            processfile.MoveFiles(arguments[1] + @"\" + DSFunction.GetDirectoryName(arguments[1]), destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]), SettingsXmlPath, LogFileLocation);
                         }
                         else
                         {
-                            processfile.CopyFiles(argumants[1] + @"\" + DSFunction.GetDirectoryName(argumants[1]), destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]), SettingsXmlPath, LogFileLocation);
+                            processfile.CopyFiles(arguments[1] + @"\" + DSFunction.GetDirectoryName(arguments[1]), destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]), SettingsXmlPath, LogFileLocation);
                         }
                         
                         // Removed in both branches, so no TempDir is left behind even when nothing
                         // was extracted.
-                        ProcessFiles.DeleteDirectory(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\TempDir");
+                        ProcessFiles.DeleteDirectory(destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]) + @"\TempDir");
 
                         foreach (string Dir in getsubdir)
                         {
                             if (DSFunction.GetDirectoryName(Dir) != "Sample")
                             {
-                                extracted = DSFunction.ExtractFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\" + DSFunction.GetDirectoryName(Dir), Dir, SettingsXmlPath, LogFileLocation);
+                                extracted = DSFunction.ExtractFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]) + @"\" + DSFunction.GetDirectoryName(Dir), Dir, SettingsXmlPath, LogFileLocation);
                                 if (extracted)
                                 {
-                                    processfile.DeleteFiles(argumants[1] + @"\" + DSFunction.GetDirectoryName(Dir), destinationFolder, SettingsXmlPath, LogFileLocation, DSFunction.ExcludeLabel(excludelabel.ToLower(), SettingsXmlPath));
-                                    processfile.MoveFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\" + DSFunction.GetDirectoryName(Dir) + @"\TempDir", destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\" + DSFunction.GetDirectoryName(Dir), SettingsXmlPath, LogFileLocation);
-                                    processfile.MoveFiles(argumants[1] + @"\" + DSFunction.GetDirectoryName(Dir), destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\" + DSFunction.GetDirectoryName(Dir), SettingsXmlPath, LogFileLocation);
+                                    processfile.DeleteFiles(arguments[1] + @"\" + DSFunction.GetDirectoryName(Dir), destinationFolder, SettingsXmlPath, LogFileLocation, DSFunction.ExcludeLabel(excludelabel.ToLower(), SettingsXmlPath));
+                                    processfile.MoveFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]) + @"\" + DSFunction.GetDirectoryName(Dir) + @"\TempDir", destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]) + @"\" + DSFunction.GetDirectoryName(Dir), SettingsXmlPath, LogFileLocation);
+                                    processfile.MoveFiles(arguments[1] + @"\" + DSFunction.GetDirectoryName(Dir), destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]) + @"\" + DSFunction.GetDirectoryName(Dir), SettingsXmlPath, LogFileLocation);
                                 }
                                 else
                                 {
-                                    processfile.CopyFiles(argumants[1] + @"\" + DSFunction.GetDirectoryName(Dir), destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\" + DSFunction.GetDirectoryName(Dir), SettingsXmlPath, LogFileLocation);
+                                    processfile.CopyFiles(arguments[1] + @"\" + DSFunction.GetDirectoryName(Dir), destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]) + @"\" + DSFunction.GetDirectoryName(Dir), SettingsXmlPath, LogFileLocation);
                                 }
-                                ProcessFiles.DeleteDirectory(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\" + DSFunction.GetDirectoryName(Dir) + @"\TempDir");
+                                ProcessFiles.DeleteDirectory(destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]) + @"\" + DSFunction.GetDirectoryName(Dir) + @"\TempDir");
                             }
                         }
 
@@ -120,7 +120,7 @@ namespace DownSort
                         {
                             // Directory.Move throws if the target already exists or lies on
                             // another volume. The catch below then logs the error.
-                            Directory.Move(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]), MovieFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]));
+                            Directory.Move(destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]), MovieFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]));
                         }
                     }
                     else
@@ -129,24 +129,24 @@ namespace DownSort
                         // destination. Otherwise files go straight into the destination folder.
                         if (DSFunction.GetAttributeNode("CreateSub", SettingsXmlPath) != "0")
                         {
-                            extracted = DSFunction.ExtractFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]), argumants[1], SettingsXmlPath, LogFileLocation);
+                            extracted = DSFunction.ExtractFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]), arguments[1], SettingsXmlPath, LogFileLocation);
                             if (extracted)
                             {
-                                processfile.DeleteFiles(argumants[1], destinationFolder, SettingsXmlPath, LogFileLocation, DSFunction.ExcludeLabel(excludelabel.ToLower(), SettingsXmlPath));
-                                processfile.MoveFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\TempDir", destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]), SettingsXmlPath, LogFileLocation);
-                                ProcessFiles.DeleteDirectory(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]) + @"\TempDir");
+                                processfile.DeleteFiles(arguments[1], destinationFolder, SettingsXmlPath, LogFileLocation, DSFunction.ExcludeLabel(excludelabel.ToLower(), SettingsXmlPath));
+                                processfile.MoveFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]) + @"\TempDir", destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]), SettingsXmlPath, LogFileLocation);
+                                ProcessFiles.DeleteDirectory(destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]) + @"\TempDir");
                             }
                             else
                             {
-                                processfile.CopyFiles(argumants[1], destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]), SettingsXmlPath, LogFileLocation);
+                                processfile.CopyFiles(arguments[1], destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]), SettingsXmlPath, LogFileLocation);
                             }
 
                             if (TVFolder != "Default")
                             {
-                                DSFunction.OrgniseTV(TVFolder, SettingsXmlPath, argumants[1], destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]), extracted, LogFileLocation);
+                                DSFunction.OrganiseTV(TVFolder, SettingsXmlPath, arguments[1], destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]), extracted, LogFileLocation);
                                 // After TV files are sorted, the per-download folder is deleted,
                                 // along with anything that was not sorted.
-                                ProcessFiles.DeleteDirectory(destinationFolder + @"\" + DSFunction.GetDirectoryName(argumants[1]));
+                                ProcessFiles.DeleteDirectory(destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]));
                             }
 
 
@@ -154,17 +154,17 @@ namespace DownSort
                         }
                         else
                         {
-                            extracted = DSFunction.ExtractFiles(destinationFolder, argumants[1], SettingsXmlPath, LogFileLocation);
+                            extracted = DSFunction.ExtractFiles(destinationFolder, arguments[1], SettingsXmlPath, LogFileLocation);
                             if (extracted)
                             {
-                                processfile.DeleteFiles(argumants[1], destinationFolder, SettingsXmlPath, LogFileLocation, DSFunction.ExcludeLabel(excludelabel.ToLower(), SettingsXmlPath));
+                                processfile.DeleteFiles(arguments[1], destinationFolder, SettingsXmlPath, LogFileLocation, DSFunction.ExcludeLabel(excludelabel.ToLower(), SettingsXmlPath));
                                 processfile.MoveFiles(destinationFolder + @"\TempDir", destinationFolder, SettingsXmlPath, LogFileLocation);
                                 ProcessFiles.DeleteDirectory(destinationFolder + @"\TempDir");
                             }
 
                             if (TVFolder != "Default")
                             {
-                                DSFunction.OrgniseTV(TVFolder, SettingsXmlPath, argumants[1], destinationFolder, extracted, LogFileLocation);
+                                DSFunction.OrganiseTV(TVFolder, SettingsXmlPath, arguments[1], destinationFolder, extracted, LogFileLocation);
                             }
 
                         }
@@ -204,7 +204,7 @@ namespace DownSort
 
                                             if (TVFolder != "Default")
                                             {
-                                                DSFunction.OrgniseTV(TVFolder, SettingsXmlPath, destinationFolder + @"\" + DSFunction.GetDirectoryName(Dir), destinationFolder + @"\" + DSFunction.GetDirectoryName(Dir), extracted, LogFileLocation);
+                                                DSFunction.OrganiseTV(TVFolder, SettingsXmlPath, destinationFolder + @"\" + DSFunction.GetDirectoryName(Dir), destinationFolder + @"\" + DSFunction.GetDirectoryName(Dir), extracted, LogFileLocation);
                                                 ProcessFiles.DeleteDirectory(destinationFolder + @"\" + DSFunction.GetDirectoryName(Dir));
                                             }
 
@@ -222,7 +222,7 @@ namespace DownSort
 
                                             if (TVFolder != "Default")
                                             {
-                                                DSFunction.OrgniseTV(TVFolder, SettingsXmlPath, DSFunction.GetDirectoryName(Dir), Dir, extracted, LogFileLocation);
+                                                DSFunction.OrganiseTV(TVFolder, SettingsXmlPath, DSFunction.GetDirectoryName(Dir), Dir, extracted, LogFileLocation);
                                             }
 
                                         }
@@ -232,7 +232,7 @@ namespace DownSort
                                 // Path.GetDirectoryName returns the parent path. A folder is
                                 // pushed for scanning unless its parent has the same parent as the
                                 // download folder.
-                                if ((Path.GetDirectoryName(Dir) != "TempDir") & (Path.GetDirectoryName(Dir) != Path.GetDirectoryName(argumants[1])))
+                                if ((Path.GetDirectoryName(Dir) != "TempDir") & (Path.GetDirectoryName(Dir) != Path.GetDirectoryName(arguments[1])))
                                 {
                                     items.Push(Dir);
                                 }
@@ -254,7 +254,7 @@ namespace DownSort
                     // The log path is rebuilt from the argument here and does not use
                     // LogFileLocation. Application.Exit runs on both outcomes, so the form never
                     // stays open after a run.
-                    El.Write("Error Encountered: " + ex.Message + "\r\n-----------------------------------------------\r\n", argumants[1] + @"\" + "Downsort.log");
+                    El.Write("Error Encountered: " + ex.Message + "\r\n-----------------------------------------------\r\n", arguments[1] + @"\" + "Downsort.log");
                     Application.Exit();
                 }
 

@@ -92,7 +92,7 @@ namespace DownSort
         }
 
 
-        public void OrgniseTV(string TVFolder, string PathToSettingsFile, string CompletedFolder, string DestinationFolder, bool Extracted, string LogPath)
+        public void OrganiseTV(string TVFolder, string PathToSettingsFile, string CompletedFolder, string DestinationFolder, bool Extracted, string LogPath)
         {
             if (TVFolder != "Default")
             {

@@ -263,9 +263,9 @@ namespace DownSort
             {
                 // Without arguments, the settings window is shown instead and this form stays
                 // invisible.
-                SettingsWindow defrun = new SettingsWindow();
+                SettingsWindow settingsWindow = new SettingsWindow();
                 this.Opacity = 0;
-                defrun.Show();
+                settingsWindow.Show();
             }
         }
     }

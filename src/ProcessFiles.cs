@@ -41,12 +41,12 @@ namespace DownSort
 
             if (Directory.Exists(FromDirectory))
             {
-                string[] directory1 = Directory.GetDirectories(FromDirectory);
+                string[] directories = Directory.GetDirectories(FromDirectory);
                 string[] files1 = Directory.GetFiles(FromDirectory);
-                ArrayList DelFInfo = new ArrayList();
+                ArrayList ExtArray = new ArrayList();
 
 
-                XmlNodeList nodelst1 = doc.SelectNodes("Settings/Extensions");
+                XmlNodeList extNodes = doc.SelectNodes("Settings/Extensions");
                 if (Directory.Exists(ToDirectory) == false)
                 {
                     EL.Write("Creating " + ToDirectory, LogPath);
@@ -60,12 +60,12 @@ namespace DownSort
                 }
 
                 string file;
-                foreach (XmlNode node in nodelst1)
+                foreach (XmlNode node in extNodes)
                 {
-                    DelFInfo.Add(node.Attributes.GetNamedItem("ext").Value);
+                    ExtArray.Add(node.Attributes.GetNamedItem("ext").Value);
                 }
 
-                foreach (string s in DelFInfo)
+                foreach (string s in ExtArray)
                 {
                     foreach (string file1 in files1)
                     {
@@ -91,7 +91,7 @@ namespace DownSort
                     }
 
                 }
-                foreach (string directory in directory1)
+                foreach (string directory in directories)
                 {
                     // The last path segment is the folder's own name, for example
                     // "C:\dl\Show\Extras" gives "Extras".
@@ -171,11 +171,11 @@ namespace DownSort
             string NewDirPath = ToDirectory;
             if (Directory.Exists(FromDirectory))
             {
-                string[] directory1 = Directory.GetDirectories(FromDirectory);
+                string[] directories = Directory.GetDirectories(FromDirectory);
                 string[] files = Directory.GetFiles(FromDirectory);
-                ArrayList DelFInfo = new ArrayList();
+                ArrayList ExtArray = new ArrayList();
 
-                XmlNodeList nodelst1 = doc.SelectNodes("Settings/Extensions");
+                XmlNodeList extNodes = doc.SelectNodes("Settings/Extensions");
                 if (Directory.Exists(ToDirectory) == false)
                 {
                     EL.Write("Creating " + ToDirectory, LogPath);
@@ -189,12 +189,12 @@ namespace DownSort
                 }
 
                 string file;
-                foreach (XmlNode node in nodelst1)
+                foreach (XmlNode node in extNodes)
                 {
-                    DelFInfo.Add(node.Attributes.GetNamedItem("ext").Value);
+                    ExtArray.Add(node.Attributes.GetNamedItem("ext").Value);
                 }
 
-                foreach (string s in DelFInfo)
+                foreach (string s in ExtArray)
                 {
                     foreach (string file1 in files)
                     {
@@ -232,10 +232,10 @@ namespace DownSort
                     }
 
                 }
-                foreach (string directory in directory1)
+                foreach (string directory in directories)
                 {
-                    string[] Temp = directory.Split(Path.DirectorySeparatorChar);
-                    int Index = Temp.Length - 1;
+                    string[] ArryDirs = directory.Split(Path.DirectorySeparatorChar);
+                    int Index = ArryDirs.Length - 1;
 
                     if (directory.Contains("TempDir") == false)
                     {
@@ -243,11 +243,11 @@ namespace DownSort
                         if (fileops.Attributes.GetNamedItem("DelNone").Value == "0")
                         {
                             EL.Write("Moving " + directory + " to " + ToDirectory, LogPath);
-                            if (Directory.Exists(ToDirectory + "\\" + Temp[Index]) == false)
+                            if (Directory.Exists(ToDirectory + "\\" + ArryDirs[Index]) == false)
                             {
                                 // Directory.Move cannot cross volumes, so source and target must
                                 // be on the same drive.
-                                Directory.Move(directory, ToDirectory + "\\" + Temp[Index]);
+                                Directory.Move(directory, ToDirectory + "\\" + ArryDirs[Index]);
                             }
 
 
@@ -258,9 +258,9 @@ namespace DownSort
                     {
                         //if too many files go to Temp Dir then just move without checking
                         EL.Write("Moving " + directory + " to " + ToDirectory, LogPath);
-                        if (Directory.Exists(ToDirectory + "\\" + Temp[Index]) == false)
+                        if (Directory.Exists(ToDirectory + "\\" + ArryDirs[Index]) == false)
                         {
-                            Directory.Move(directory, ToDirectory + "\\" + Temp[Index]);
+                            Directory.Move(directory, ToDirectory + "\\" + ArryDirs[Index]);
                         }
                         else
                         {
@@ -270,8 +270,8 @@ namespace DownSort
                             {
                                 if (File.Exists(ToDirectory + "\\" + Path.GetFileName(file2)) == false)
                                 {
-                                    File.Delete(ToDirectory + "\\" + Temp[Index] + "\\" + Path.GetFileName(file2));
-                                    File.Move(file2, ToDirectory + "\\" + Temp[Index] + "\\" + Path.GetFileName(file2));
+                                    File.Delete(ToDirectory + "\\" + ArryDirs[Index] + "\\" + Path.GetFileName(file2));
+                                    File.Move(file2, ToDirectory + "\\" + ArryDirs[Index] + "\\" + Path.GetFileName(file2));
                                 }
                             }
                         }
@@ -346,7 +346,7 @@ namespace DownSort
 
 
                 // This flag allows deletion only when DelNone is not "1" and ExLabel is not "Yes".
-                Boolean doesllextexist = false;
+                Boolean deleteAllowed = false;
                 //if none is checked then we should not delete anything
                 if (fileops.Attributes.GetNamedItem("DelNone").Value == "1")
                 {
@@ -356,11 +356,11 @@ namespace DownSort
                 {
                     if (ExLabel == "Yes")
                     {
-                        doesllextexist = false;
+                        deleteAllowed = false;
                     }
                     else
                     {
-                        doesllextexist = true;
+                        deleteAllowed = true;
                     }
 
                 }
@@ -378,7 +378,7 @@ namespace DownSort
                             if (Path.GetExtension(file) != ".log" & Path.GetExtension(file) != ".nfo")
                             {
                                 System.GC.Collect();
-                                if (doesllextexist == true)
+                                if (deleteAllowed == true)
                                 {
                                     EL.Write("Deleting " + file + "...", LogPath);
                                     File.Delete(file);
@@ -406,7 +406,7 @@ namespace DownSort
                     {
                         // The destination's sample folder follows the combined flag, which
                         // includes ExLabel.
-                        if (doesllextexist == true)
+                        if (deleteAllowed == true)
                         {
                             DeleteDirectory(DestinationDirectory + "\\sample");
                         }

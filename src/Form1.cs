@@ -190,8 +190,6 @@ namespace DownSort
                                     // an ordinary full path.
                                     if (name + "\\TempDir" != Dir)
                                     {
-                                        string RarFile = "";
-                                        RarFile = DSFunction.GetRarFile(Dir);
                                         if (DSFunction.GetAttributeNode("CreateSub", SettingsXmlPath) != "0")
                                         {
                                             extracted = DSFunction.ExtractFiles(destinationFolder + @"\" + DSFunction.GetDirectoryName(Dir), Dir, SettingsXmlPath, LogFileLocation);

@@ -127,10 +127,7 @@ namespace DownSort
         public string GetDirectoryName(string path)
         {
             string[] el = path.Split(Path.DirectorySeparatorChar);
-
-            int lastelement = el.Length - 1;
-            string DirectoryName = el[lastelement];
-            return DirectoryName;
+            return el[el.Length - 1];
         }
 
 
@@ -249,11 +246,10 @@ namespace DownSort
         public string ExcludeLabel(string LabelFromDowns, string SettingsFilePath)
         {
             string exclude = "Default";
-            string Path = SettingsFilePath;
-            if (File.Exists(Path))
+            if (File.Exists(SettingsFilePath))
             {
                 XmlDocument xmlDoc = new XmlDocument();
-                xmlDoc.Load(Path);
+                xmlDoc.Load(SettingsFilePath);
 
                 foreach (XmlNode node in xmlDoc.SelectNodes("Settings/Labels"))
                 {

@@ -152,7 +152,6 @@ namespace DownSort
         /// </summary>
         private string SeasonNumber(string FileName)
         {
-            var Season = "UnknownSeason";
             Match FileSeason = Regex.Match(FileName, @"S[0-9]{2}E[0-9]{2}", RegexOptions.IgnoreCase);
             string ss = FileSeason.Groups[0].Value;
             // Splitting on "E" keeps the "Sxx" part. The pattern has exactly one E, after the two
@@ -162,9 +161,7 @@ namespace DownSort
             string CleanSeason = Regex.Replace(s, "S", "", RegexOptions.IgnoreCase);
             // "S10" keeps "10", while "S00" becomes an empty string, giving a folder named "Season
             // " with nothing after it.
-            CleanSeason = RemoveLeadingZeros(CleanSeason);
-            Season = CleanSeason;
-            return Season;
+            return RemoveLeadingZeros(CleanSeason);
         }
 
         /// <summary>

@@ -52,14 +52,8 @@ namespace DownSort
                     EL.Write("Creating " + ToDirectory, LogPath);
 
                     Directory.CreateDirectory(ToDirectory);
-                    NewDirPath = ToDirectory;
-                }
-                else
-                {
-                    NewDirPath = ToDirectory;
                 }
 
-                string file;
                 foreach (XmlNode node in extNodes)
                 {
                     ExtArray.Add(node.Attributes.GetNamedItem("ext").Value);
@@ -74,10 +68,6 @@ namespace DownSort
                         // so "A.MKV" does not match.
                         if (s.Replace("*", "") == Path.GetExtension(file1))
                         {
-
-                            XmlNode fileops = doc.SelectSingleNode("Settings/FileOperations");
-                            file = NewDirPath + "\\" + Path.GetFileName(file1);
-
                             // A file that already exists in the target is left alone. File.Copy
                             // without the overwrite flag would throw on it.
                             if (!File.Exists(NewDirPath + "\\" + Path.GetFileName(file1)))
@@ -106,7 +96,7 @@ namespace DownSort
                         if (fileops.Attributes.GetNamedItem("DelNone").Value == "0")
                         {
                             // A folder named "sample" in any letter case is never copied here.
-                            if (ArryDirs[ArryDirs.Length - 1].ToString().ToLower() != "sample")
+                            if (ArryDirs[Index].ToLower() != "sample")
                             {
                                 EL.Write("Copying " + directory + " to " + ToDirectory, LogPath);
                                 if (Directory.Exists(ToDirectory + "\\" + ArryDirs[Index]) == false)
@@ -181,14 +171,8 @@ namespace DownSort
                     EL.Write("Creating " + ToDirectory, LogPath);
 
                     Directory.CreateDirectory(ToDirectory);
-                    NewDirPath = ToDirectory;
-                }
-                else
-                {
-                    NewDirPath = ToDirectory;
                 }
 
-                string file;
                 foreach (XmlNode node in extNodes)
                 {
                     ExtArray.Add(node.Attributes.GetNamedItem("ext").Value);
@@ -208,7 +192,6 @@ namespace DownSort
                             {
                                 string foldername = Directory.GetParent(FromDirectory).Name;
                                 EL.Write("Moving " + file1 + " to " + NewDirPath + "\\" + foldername, LogPath);
-                                file = NewDirPath + "\\" + Path.GetFileName(file1);
                                 // An existing target file is kept, and the source file then stays
                                 // where it is.
                                 if (!File.Exists(NewDirPath + "\\" + Path.GetFileName(file1)))
@@ -219,7 +202,6 @@ namespace DownSort
                             else
                             {
                                 EL.Write("Moving " + file1 + " to " + NewDirPath, LogPath);
-                                file = NewDirPath + "\\" + Path.GetFileName(file1);
                                 if (!File.Exists(NewDirPath + "\\" + Path.GetFileName(file1)))
                                 {
                                     File.Move(file1, NewDirPath + "\\" + Path.GetFileName(file1));

@@ -89,7 +89,7 @@ namespace DownSort
                         }
                         else
                         {
-                            processfile.CopyFiles(arguments[1] + @"\" + DSFunction.GetDirectoryName(arguments[1]), destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]), SettingsXmlPath, LogFileLocation);
+                            processfile.CopyFiles(arguments[1], destinationFolder + @"\" + DSFunction.GetDirectoryName(arguments[1]), SettingsXmlPath, LogFileLocation);
                         }
                         
                         // Removed in both branches, so no TempDir is left behind even when nothing

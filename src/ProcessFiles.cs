@@ -89,7 +89,8 @@ namespace DownSort
                     int Index = ArryDirs.Length - 1;
                     // Any path containing "TempDir" anywhere, case-sensitive, is left out of the
                     // settings-driven copy.
-                    if (directory.Contains("TempDir") == false)
+                    // So is ToDirectory itself, when it lies inside FromDirectory.
+                    if (directory.Contains("TempDir") == false && Path.GetFullPath(directory) != Path.GetFullPath(ToDirectory))
                     {
                         XmlNode fileops = doc.SelectSingleNode("Settings/FileOperations");
                         // Subfolders are copied only when DelNone is "0".

@@ -33,5 +33,17 @@ namespace DownSort.Tests
 
             Assert.Equal(new[] { "Downsort.log", "feature.part1.rar", "feature.part2.rar", Path.Combine(Film, "Feature.mkv") }, Harness.FilesUnder(download));
         }
+
+        [Fact]
+        public void AFilmWithoutArchivesIsCopiedOnceIntoItsOwnFolder()
+        {
+            Harness.Settings(new string[0]);
+            string download = Harness.Folder(Film);
+            File.WriteAllText(Path.Combine(download, "Feature.mkv"), "film");
+
+            Harness.Run(download);
+
+            Assert.Equal(new[] { "Downsort.log", "Feature.mkv", Path.Combine(Film, "Feature.mkv") }, Harness.FilesUnder(download));
+        }
     }
 }

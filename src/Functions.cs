@@ -35,10 +35,9 @@ namespace DownSort
                 {
                     El.Write("Unable to create " + DestinationFolder + ", " + ex + " using  " + CompletedFolder, LogPath);
                     // On failure, extraction falls back to the download folder. The recursive
-                    // call's result is discarded, and this call then continues with the new
-                    // DestinationFolder.
+                    // call's result is returned.
                     DestinationFolder = CompletedFolder;
-                    ExtractFiles(DestinationFolder, CompletedFolder, PathToSettingsFile, LogPath);
+                    return ExtractFiles(DestinationFolder, CompletedFolder, PathToSettingsFile, LogPath);
                 }
             }
             if (rarfile == "")

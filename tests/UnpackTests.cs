@@ -25,6 +25,21 @@ namespace DownSort.Tests
         }
 
         [Fact]
+        public void AnExtractToThatCannotBeMadeFallsBackToTheDownloadFolder()
+        {
+            string blocker = Path.Combine(Harness.Folder("Blocker"), "a-file");
+            File.WriteAllText(blocker, "");
+            Harness.Settings(new string[0], ("ExtractTo", Path.Combine(blocker, "Extracted")));
+            string download = Harness.Put(Harness.Folder("Plain.Download"), "feature.part1.rar", "feature.part2.rar");
+
+            string log = Harness.Run(download);
+
+            Assert.Contains(Path.Combine("TempDir", "Feature.mkv"), Harness.FilesUnder(download));
+            Assert.DoesNotContain("Error Encountered", log);
+            Assert.Contains("Completed!", log);
+        }
+
+        [Fact]
         public void FolderWithoutArchiveIsCopiedNotUnpacked()
         {
             string extractTo = Harness.Folder("Extracted");

@@ -225,7 +225,7 @@ namespace DownSort
                 Match m = Regex.Match(s, @"\.part(\d+)\.rar$", RegexOptions.IgnoreCase);
                 // && binds tighter than ||, so the .part1.rar test runs even without a match. In
                 // that case it compares "" and fails harmlessly.
-                if (m.Success && m.Groups[0].Value == ".part01.rar" || m.Groups[0].Value == ".part1.rar")
+                if (m.Success && m.Groups[0].Value.ToLower() == ".part01.rar" || m.Groups[0].Value.ToLower() == ".part1.rar")
                 {
                     Rarfile = s;
                 }

@@ -64,9 +64,15 @@ namespace DownSort.Tests
                 File.WriteAllText(Path.Combine(volumes, name), "");
             }
             string plain = Harness.Put(Harness.Folder("Plain"), "extras.rar");
+            string capitals = Harness.Folder("Capitals");
+            foreach (string name in new[] { "B.Part2.rar", "B.Part1.rar" })
+            {
+                File.WriteAllText(Path.Combine(capitals, name), "");
+            }
 
             Assert.Equal(Path.Combine(volumes, "a.part01.rar"), functions.GetRarFile(volumes));
             Assert.Equal(Path.Combine(plain, "extras.rar"), functions.GetRarFile(plain));
+            Assert.Equal(Path.Combine(capitals, "B.Part1.rar"), functions.GetRarFile(capitals));
         }
 
         [Fact]

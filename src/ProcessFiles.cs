@@ -192,7 +192,7 @@ namespace DownSort
                             if (fileops.Attributes.GetNamedItem("CreateSub").Value == "1")
                             {
                                 string foldername = Directory.GetParent(FromDirectory).Name;
-                                EL.Write("Moving " + file1 + " to " + NewDirPath + "\\" + foldername, LogPath);
+                                EL.Write("Moving " + file1 + " to " + NewDirPath, LogPath);
                                 // An existing target file is kept, and the source file then stays
                                 // where it is.
                                 if (!File.Exists(NewDirPath + "\\" + Path.GetFileName(file1)))

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Xunit;
 
@@ -12,10 +13,12 @@ namespace DownSort.Tests
             Harness.Settings(new string[0], ("CreateSub", "1"), ("organise", tv));
             string download = Harness.Put(Harness.Folder("Some.Show.S02E05.720p.HDTV.x264"), "episodes.rar");
 
-            Harness.Run(download);
+            string log = Harness.Run(download);
 
             Assert.Equal(new[] { "Some.Show.S02E05.720p.mkv", "Some.Show.S02E06.720p.mkv" }, Harness.FilesUnder(Path.Combine(tv, "Some Show", "Season 2")));
             Assert.False(Directory.Exists(Path.Combine(download, "Some.Show.S02E05.720p.HDTV.x264")));
+            // The log names the folder that the unpacked files really went to.
+            Assert.Contains("Some.Show.S02E05.720p.mkv to " + download + "\\Some.Show.S02E05.720p.HDTV.x264" + Environment.NewLine, log);
         }
 
         [Fact]

@@ -373,7 +373,7 @@ namespace DownSort
                         catch (Exception ex)
                         {
                             // A failed delete is logged and the loop goes on with the next file.
-                            EL.Write(ex.Message, LogPath + "\\Downsort.log");
+                            EL.Write(ex.Message, LogPath);
                         }
                     }
 

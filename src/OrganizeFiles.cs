@@ -103,7 +103,7 @@ namespace DownSort
                     // The branch chosen here decides whether the show name comes from the file
                     // path or from the completed-download folder name. Both are split on the same
                     // SxxEyy marker.
-                    if (Regex.Match(CompletedDirectory, @"\.S[0-9]{2}\.")!=null)
+                    if (Regex.Match(CompletedDirectory, @"\.S[0-9]{2}\.").Success)
                         CompletedSplit = Regex.Split(FileToMove, @"S[0-9]{2}E[0-9]{2}", RegexOptions.IgnoreCase);
                     else
                         CompletedSplit = Regex.Split(CompletedDirectory, @"S[0-9]{2}E[0-9]{2}", RegexOptions.IgnoreCase);

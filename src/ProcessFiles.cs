@@ -274,7 +274,7 @@ namespace DownSort
         /// </summary>
         public static bool CopyDirectory(string SourcePath, string DestinationPath, bool overwriteexisting)
         {
-            bool ret = false;
+            bool ret = true;
             try
             {
                 // The trailing backslash lets child names be appended by plain concatenation.
@@ -304,7 +304,6 @@ namespace DownSort
                         }
                     }
                 }
-                ret = true;
             }
             catch (Exception)
             {

@@ -159,20 +159,19 @@ namespace DownSort
             var splitter = Regex.Split(ss, "E", RegexOptions.IgnoreCase);
             var s = splitter[0];
             string CleanSeason = Regex.Replace(s, "S", "", RegexOptions.IgnoreCase);
-            // "S10" keeps "10", while "S00" becomes an empty string, giving a folder named "Season
-            // " with nothing after it.
+            // "S10" keeps "10", and "S00" keeps "0".
             return RemoveLeadingZeros(CleanSeason);
         }
 
         /// <summary>
-        /// Strips every leading '0'. An all-zero input returns an empty string, and an empty input
+        /// Strips leading '0's but keeps the last character, so "00" gives "0". An empty input
         /// is returned unchanged.
         /// </summary>
         protected string RemoveLeadingZeros(string s)
         {
             if (s.Length == 0) return s;
             int index = 0;
-            for (int i = 0; i < s.Length; i++)
+            for (int i = 0; i < s.Length - 1; i++)
             {
                 if (s[i] == '0')
                     index++;

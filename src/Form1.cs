@@ -185,10 +185,8 @@ namespace DownSort
                                 if (DSFunction.GetDirectoryName(Dir) != "Sample")
                                 {
                                     name = DSFunction.GetDirectoryName(Dir);
-                                    // name holds only the last path segment, so this compares a
-                                    // bare name with a full path. The two strings are unequal for
-                                    // an ordinary full path.
-                                    if (name + "\\TempDir" != Dir)
+                                    // TempDir folders hold extraction output, not downloads.
+                                    if (name != "TempDir")
                                     {
                                         if (DSFunction.GetAttributeNode("CreateSub", SettingsXmlPath) != "0")
                                         {

@@ -204,9 +204,9 @@ namespace DownSort
         public bool isMovie(string CompletedDirectory)
         {
             var isMovie = false;
-            // The name goes into the query string unescaped, so characters such as '&' or '#' in
-            // it change what is sent.
-            string url = "http://www.rlslog.net/?s=" + CompletedDirectory + "&sbutt=Go"; //Site to search
+            // The name is escaped, so characters such as '&' or '#' in it reach the search as
+            // they are.
+            string url = "http://www.rlslog.net/?s=" + Uri.EscapeDataString(CompletedDirectory) + "&sbutt=Go"; //Site to search
 
             string responseFromServer = ""; 
 

@@ -191,7 +191,6 @@ namespace DownSort
                             XmlNode fileops = doc.SelectSingleNode("Settings/FileOperations");
                             if (fileops.Attributes.GetNamedItem("CreateSub").Value == "1")
                             {
-                                string foldername = Directory.GetParent(FromDirectory).Name;
                                 EL.Write("Moving " + file1 + " to " + NewDirPath, LogPath);
                                 // An existing target file is kept, and the source file then stays
                                 // where it is.
